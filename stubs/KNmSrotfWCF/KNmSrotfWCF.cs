@@ -28,9 +28,8 @@ namespace KNmSrotfWCF
 
         static void Main(string[] args)
         {
-            int puerto = int.Parse(args[0]);
-            Abrir(puerto);
-            Console.WriteLine("KNmSrotfWCF escuchando en net.tcp://localhost:" + puerto + "/KNmSrotfWCF");
+            ServiceHost host = Abrir(int.Parse(args[0]));
+            Console.WriteLine("KNmSrotfWCF escuchando en " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
 

@@ -73,7 +73,7 @@ namespace KNmSrotfBD.Tests
             Assert.Equal(0, Login("secreta", out datos, out error));
             Assert.Equal(new object[] { "ana" }, (object[])datos);
         }
-    
+
         [Fact]
         public void AS_GetRecords_NormalizaParametros_Y_LimitaFilas()
         {
