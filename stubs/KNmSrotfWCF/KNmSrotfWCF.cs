@@ -21,7 +21,7 @@ namespace KNmSrotfWCF
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(KNmSrotfWCF));
-            host.AddServiceEndpoint(typeof(IKNmSrotfWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KNmSrotfWCF");
+            host.AddServiceEndpoint(typeof(IKNmSrotfWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KNmSrotfWCF");
             host.Open();
             return host;
         }
