@@ -7,7 +7,7 @@ namespace KNmSrotfBD
     [ComVisible(true), Guid("99CE8DA2-1B01-4E0F-957C-B6384E63ECEC")]
     public interface IAppServerBridge
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String servidor, String servicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

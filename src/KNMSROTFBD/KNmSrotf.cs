@@ -13,13 +13,13 @@ namespace KNmSrotfBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_servidor;
+        string g_servicio;
 
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             if (ProgramLogin(g_data_in,out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -235,11 +235,11 @@ namespace KNmSrotfBD
 
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string servicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKNmSrotfWCF>(valueA, valueB).Channel;
+            g_servidor = servidor;
+            g_servicio = servicio;
+            com = new ServiceWrapper<IKNmSrotfWCF>(servidor, servicio).Channel;
         }
 
 
