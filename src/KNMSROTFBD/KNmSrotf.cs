@@ -248,9 +248,8 @@ namespace KNmSrotfBD
             try
             {
                 g_data_in = p_data_in;
-                object[] p_data = (object[])p_data_in;
                 object[] p_data_pOUT;
-                int ret = com.ProgramLogin(p_data, out p_data_pOUT, out p_txtError);
+                int ret = com.ProgramLogin((object[])p_data_in, out p_data_pOUT, out p_txtError);
                 p_data_out = p_data_pOUT;
                 return ret;
             }
@@ -361,9 +360,8 @@ namespace KNmSrotfBD
         {
             try
             {
-                object[] arrprograma = (object[])pArrPrograma;
                 object[] pDataOUTSVC;
-                this.com.BuscarPathProgramaArreglo(arrprograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUTSVC);
+                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUTSVC);
                 pDataOUT = pDataOUTSVC;
             }
             catch (FaultException ex)
@@ -387,9 +385,7 @@ namespace KNmSrotfBD
         {
             try
             {
-                object[] pDataINWCF = (object[])pDataIN;
-                int ret = this.com.GenerarRMT(pDataINWCF);
-                return ret;
+                return this.com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -412,8 +408,7 @@ namespace KNmSrotfBD
         {
             try
             {
-                object[] pDataINWCF = (object[])pDataIN;
-                this.com.AsignaEmpresa(pDataINWCF);
+                this.com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -436,9 +431,8 @@ namespace KNmSrotfBD
         {
             try
             {
-                object[] pDataINWCF = (object[])pDataIN;
                 object[] pDataOUTWCF;
-                int ret = this.com.EjecutarSQL(pDataINWCF, out pDataOUTWCF, out pStError);
+                int ret = this.com.EjecutarSQL((object[])pDataIN, out pDataOUTWCF, out pStError);
                 pDataOUT = pDataOUTWCF;
                 return ret;
             }
@@ -449,18 +443,16 @@ namespace KNmSrotfBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] pDataINWCF = (object[])pDataIN;
                 object[] pDataOUTWCF;
-                int ret = this.com.EjecutarSQL(pDataINWCF, out pDataOUTWCF, out pStError);
+                int ret = this.com.EjecutarSQL((object[])pDataIN, out pDataOUTWCF, out pStError);
                 pDataOUT = pDataOUTWCF;
                 return ret;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] pDataINWCF = (object[])pDataIN;
                 object[] pDataOUTWCF;
-                int ret = this.com.EjecutarSQL(pDataINWCF, out pDataOUTWCF, out pStError);
+                int ret = this.com.EjecutarSQL((object[])pDataIN, out pDataOUTWCF, out pStError);
                 pDataOUT = pDataOUTWCF;
                 return ret;
             }
